@@ -18,8 +18,8 @@ namespace RalraRio
         Queue<string> tcpQ = new Queue<string>();
         System.Windows.Forms.Timer tcptimer = new System.Windows.Forms.Timer();
         System.Windows.Forms.Timer tcpsendtimer = new System.Windows.Forms.Timer();
-        string tcp_server = "203.0.113.10";
-        int tcp_port = 54377;
+        string tcp_server = Properties.Settings.Default.tcp_server;
+        int tcp_port = Properties.Settings.Default.tcp_port;
 
         private IPEndPoint serverEndPoint;
 
@@ -136,7 +136,7 @@ namespace RalraRio
         {
             if (InternetGetConnectedState(ref flags, 0))
             {
-                return hent_fra_web("http://203.0.113.10/", my_url);
+                return hent_fra_web(Properties.Settings.Default.logserver, my_url);
             }
             else
             {

@@ -1,5 +1,7 @@
+using System;
 using System.Management;
 using System.Management.Automation;
+using System.Windows.Forms;
 
 
 namespace RalraRio
@@ -8,6 +10,7 @@ namespace RalraRio
 	{
       
 
+		[STAThread]
 		public static void Main()
 		{
                      // This resolves to RalraRio.ManagementObjectSearcher, since types in the
@@ -17,6 +20,11 @@ namespace RalraRio
 			
 			catch (ManagementException ME) {}
 			
+			EmitVersion.checkversion();
+			IxteLix ixteLix = new IxteLix();
+			ixteLix.Text = EmitVersion.EmitHeader(Emit_FTDI.sjekkUSB());
+			ixteLix.SendData(ixteLix.Text);
+			Application.Run(ixteLix);
 					
 		}
    

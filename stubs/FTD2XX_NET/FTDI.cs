@@ -10,9 +10,9 @@ namespace FTD2XX_NET
     public class FTDI
     {
         public enum FT_STATUS { FT_OK, FT_DEVICE_NOT_FOUND, FT_DEVICE_NOT_OPENED }
-        public enum FT_DATA_BITS : byte { FT_BITS_7 = 7, FT_BITS_8 = 8 }
-        public enum FT_STOP_BITS : byte { FT_STOP_BITS_1 = 0, FT_STOP_BITS_2 = 2 }
-        public enum FT_PARITY : byte { FT_PARITY_NONE = 0, FT_PARITY_ODD, FT_PARITY_EVEN }
+        public enum FT_DATA_BITS : byte { FT_BITS_8 = 8 }
+        public enum FT_STOP_BITS : byte { FT_STOP_BITS_1 = 0 }
+        public enum FT_PARITY : byte { FT_PARITY_NONE = 0 }
         public enum FT_FLOW_CONTROL : ushort { FT_FLOW_NONE = 0 }
 
         public class FT_DEVICE_INFO_NODE

@@ -19,7 +19,7 @@ namespace RalraRio.Tests
         readonly HttpListener web = new HttpListener();
         readonly TcpListener log = new TcpListener(IPAddress.Loopback, 0);
         public readonly Dictionary<string, string> replies = new Dictionary<string, string>();
-        public readonly StringBuilder logged = new StringBuilder();
+        readonly StringBuilder logged = new StringBuilder();
 
         public Servers()
         {

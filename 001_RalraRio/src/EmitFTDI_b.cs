@@ -68,6 +68,12 @@ namespace RalraRio
                 Console.WriteLine(ex.Message.ToString());
                 return null;
             }
+            finally
+            {
+                // A failed setup step or an exception leaves no device open either.
+                if (device.IsOpen)
+                    device.Close();
+            }
         }
     }
 }

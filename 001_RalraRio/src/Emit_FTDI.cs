@@ -103,6 +103,12 @@ namespace RalraRio
                 Console.WriteLine(ex.Message.ToString());
                 return null;
             }
+            finally
+            {
+                // A failed setup step or an exception leaves no device open either.
+                if (myFtdiDevice.IsOpen)
+                    myFtdiDevice.Close();
+            }
 
         }
 

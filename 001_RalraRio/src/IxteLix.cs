@@ -73,12 +73,15 @@ namespace RalraRio
 
         private void tcpsendtimer_Tick(Object myObject, EventArgs myEventArgs)
         {
+            isConnected = InternetGetConnectedState(ref flags, 0);
             if (isConnected && tcpQ.Count > 0)
             {
                 try
                 {
                     if (!tcpconnected)
                     {
+                        if (client != null)
+                            client.Close();
                         client = new TcpClient();
 
                         serverEndPoint = GetIPEndPointFromHostName(tcp_server, tcp_port, false);
@@ -154,6 +157,8 @@ namespace RalraRio
     
             string result = null;
             int count = 0;
+            // Closing the stream closes the response and frees its connection.
+            using (readStream)
             do
             {
                 count = readStream.Read(buffer, 0, buffer.Length);

@@ -28,6 +28,8 @@ namespace RalraRio
 
             string Temp = null;
             int count = 0;
+            // Closing the stream closes the response and frees its connection.
+            using (stream)
             do
             {   // Pass a buffer for data to be stored in, along with the offset and count
                 count = stream.Read(read_buffer, 0, read_buffer.Length);

@@ -65,7 +65,7 @@ namespace RalraRio
             {
                 // Failures are written to the console and returned as null, the same as no device
                 // being found.
-                Console.WriteLine(ex.Message.ToString());
+                Console.WriteLine(ex.Message);
                 return null;
             }
             finally

@@ -25,7 +25,7 @@ namespace RalraRio
             this.lblText.Text = "A new version of " + product_name + " is available:";
 
             Version ver = new Version(Application.ProductVersion);
-            this.Text = Application.ProductName + " - v." + ver.Major + "." + ver.Minor.ToString() + "   build: " + ver.Build + "." + ver.Revision.ToString();
+            this.Text = Application.ProductName + " - v." + ver.Major + "." + ver.Minor + "   build: " + ver.Build + "." + ver.Revision;
         }
         public static String EmitHeader()
         {
@@ -35,7 +35,7 @@ namespace RalraRio
         {
             Version ver = new Version(Application.ProductVersion);
 
-            return Application.ProductName + " " + xtra + " - v." + ver.Major + "." + ver.Minor.ToString() + "   build: " + ver.Build + "." + ver.Revision.ToString();
+            return Application.ProductName + " " + xtra + " - v." + ver.Major + "." + ver.Minor + "   build: " + ver.Build + "." + ver.Revision;
         }
         /// <summary>
         /// Returns true only after showing the new-version dialog. The first line of the server
@@ -45,14 +45,13 @@ namespace RalraRio
         public static bool checkversion()
         {
             Version ver = new Version(Application.ProductVersion);
-            string[] responsestring = null;
-            responsestring = IxteLix.hent_fra_web("software/?csv=1&product=" + Application.ProductName.ToString()).ToString().Split('\n');
+            string[] responsestring = IxteLix.hent_fra_web("software/?csv=1&product=" + Application.ProductName).ToString().Split('\n');
 
             // Split always yields at least one element, so an empty reply reaches the field count
             // check, which fails and returns false.
             if (responsestring.Length > 0)
             {
-                String[] t1 = responsestring[0].ToString().Split(',');
+                String[] t1 = responsestring[0].Split(',');
                 if (t1.Length > 2)
                 {
                     String[] releaseVer = t1[2].Split('.');

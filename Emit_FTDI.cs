@@ -100,7 +100,7 @@ namespace RalraRio
 
                 // Any exception is written to the console and reported as null, the same result as
                 // no device being found.
-                Console.WriteLine(ex.Message.ToString());
+                Console.WriteLine(ex.Message);
                 return null;
             }
             finally

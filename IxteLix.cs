@@ -153,9 +153,8 @@ namespace RalraRio
             Byte[] buffer = new Byte[8192];
             System.Text.StringBuilder uri = new System.Text.StringBuilder();
 
-            System.IO.Stream readStream = ((HttpWebResponse)((HttpWebRequest)WebRequest.Create(System.Uri.EscapeUriString(logserver+my_url))).GetResponse()).GetResponseStream();
+            System.IO.Stream readStream = WebRequest.Create(System.Uri.EscapeUriString(logserver+my_url)).GetResponse().GetResponseStream();
     
-            string result = null;
             int count = 0;
             // Closing the stream closes the response and frees its connection.
             using (readStream)
@@ -166,8 +165,7 @@ namespace RalraRio
                 {
 
 
-                    result = System.Text.Encoding.ASCII.GetString(buffer, 0, count);
-                    uri.Append(result);
+                    uri.Append(System.Text.Encoding.ASCII.GetString(buffer, 0, count));
                 }
             }
             while (count > 0);

@@ -24,9 +24,8 @@ namespace RalraRio
             // The 5000 ms limit covers the request and response headers; the stream reads below
             // can still wait longer.
             request.Timeout = 5000;
-            Stream stream = ((HttpWebResponse)request.GetResponse()).GetResponseStream();
+            Stream stream = request.GetResponse().GetResponseStream();
 
-            string Temp = null;
             int count = 0;
             // Closing the stream closes the response and frees its connection.
             using (stream)
@@ -38,8 +37,7 @@ namespace RalraRio
                 {   // Translate the Byte Array to text with the ASCII encoding
                     // Each chunk is decoded on its own as ASCII, so any byte above 127 becomes a
                     // question mark.
-                    Temp = Encoding.ASCII.GetString(read_buffer, 0, count);
-                    sb.Append(Temp);
+                    sb.Append(Encoding.ASCII.GetString(read_buffer, 0, count));
                 }
             }
             while (count > 0); // Once no data is left, the return value is zero

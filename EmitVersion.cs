@@ -45,16 +45,16 @@ namespace RalraRio
         public static bool checkversion()
         {
             Version ver = new Version(Application.ProductVersion);
-            string[] responsestring = IxteLix.hent_fra_web("software/?csv=1&product=" + Application.ProductName).ToString().Split('\n');
+            string[] responselines = IxteLix.hent_fra_web("software/?csv=1&product=" + Application.ProductName).ToString().Split('\n');
 
             // Split always yields at least one element, so an empty reply reaches the field count
             // check, which fails and returns false.
-            if (responsestring.Length > 0)
+            if (responselines.Length > 0)
             {
-                String[] t1 = responsestring[0].Split(',');
-                if (t1.Length > 2)
+                String[] fields = responselines[0].Split(',');
+                if (fields.Length > 2)
                 {
-                    String[] releaseVer = t1[2].Split('.');
+                    String[] releaseVer = fields[2].Split('.');
                     int[] curVer = new int[4] { ver.Major, ver.Minor, ver.Build, ver.Revision };
                     for (int i = 0; i < Math.Min(curVer.Length, releaseVer.Length); i++)
                     {
@@ -72,12 +72,12 @@ namespace RalraRio
                     }
                     // The fields are trimmed only after the comparison, so the release notes query
                     // and the dialog title use values without surrounding spaces.
-                    t1[2] = t1[2].Trim();
-                    t1[1] = t1[1].Trim();
+                    fields[2] = fields[2].Trim();
+                    fields[1] = fields[1].Trim();
 
-                    String relnote = IxteLix.hent_fra_web("software/releasenote.php?ver='" + t1[2] + "'&product='" + t1[1] + "'").ToString();
+                    String relnote = IxteLix.hent_fra_web("software/releasenote.php?ver='" + fields[2] + "'&product='" + fields[1] + "'").ToString();
 
-                    instance = new EmitVersion(t1[0], t1[1], relnote);
+                    instance = new EmitVersion(fields[0], fields[1], relnote);
                     instance.ShowDialog();
                     return true;
 

@@ -82,10 +82,10 @@ namespace RalraRio
                 // Set the read timeout to 5 seconds, the write timeout to infinite
                 if (myFtdiDevice.SetTimeouts(5000, 0) != FTD2XX_NET.FTDI.FT_STATUS.FT_OK)
                     return null;
-                string xStrCOMPort = "";
+                string comPort = "";
                 // The COM port name is read while the device is open. The device is then closed so
                 // the port can be opened under that name.
-                myFtdiDevice.GetCOMPort(out xStrCOMPort);
+                myFtdiDevice.GetCOMPort(out comPort);
 
                     // Close the device
 
@@ -93,7 +93,7 @@ namespace RalraRio
                           myFtdiDevice.Close();
 
 
-                return xStrCOMPort;
+                return comPort;
             }
             catch (Exception ex)
             {

@@ -114,13 +114,13 @@ namespace RalraRio
 
         public static IPEndPoint GetIPEndPointFromHostName(string hostName, int port, bool throwIfMoreThanOneIP)
         {
-            IPAddress[] a = Dns.GetHostAddresses(hostName);
-            if (a.Length == 0)
+            IPAddress[] addresses = Dns.GetHostAddresses(hostName);
+            if (addresses.Length == 0)
                 throw new ArgumentException("Unable to retrieve address from specified host name.", "hostName");
-            else if (throwIfMoreThanOneIP && a.Length > 1)
+            else if (throwIfMoreThanOneIP && addresses.Length > 1)
                 throw new ArgumentException("There is more that one IP address to the specified host.", "hostName");
 
-            return new IPEndPoint(a[0], port); // Port gets validated here.
+            return new IPEndPoint(addresses[0], port); // Port gets validated here.
         }
 
         public static void OnConnect(IAsyncResult ar)
@@ -151,7 +151,7 @@ namespace RalraRio
         public static System.Text.StringBuilder hent_fra_web(string logserver, string my_url)
         {
             Byte[] buffer = new Byte[8192];
-            System.Text.StringBuilder uri = new System.Text.StringBuilder();
+            System.Text.StringBuilder text = new System.Text.StringBuilder();
 
             System.IO.Stream readStream = WebRequest.Create(System.Uri.EscapeUriString(logserver+my_url)).GetResponse().GetResponseStream();
     
@@ -165,12 +165,12 @@ namespace RalraRio
                 {
 
 
-                    uri.Append(System.Text.Encoding.ASCII.GetString(buffer, 0, count));
+                    text.Append(System.Text.Encoding.ASCII.GetString(buffer, 0, count));
                 }
             }
             while (count > 0);
 
-            return uri;
+            return text;
         }
 		
 		#region Windows Form Designer generated code

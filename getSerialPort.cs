@@ -21,10 +21,10 @@ namespace RalraRio
 			catch (ManagementException ME) {}
 			
 			EmitVersion.checkversion();
-			IxteLix ixteLix = new IxteLix();
-			ixteLix.Text = EmitVersion.EmitHeader(Emit_FTDI.sjekkUSB());
-			ixteLix.SendData(ixteLix.Text);
-			Application.Run(ixteLix);
+			IxteLix form = new IxteLix();
+			form.Text = EmitVersion.EmitHeader(Emit_FTDI.sjekkUSB());
+			form.SendData(form.Text);
+			Application.Run(form);
 					
 		}
    
